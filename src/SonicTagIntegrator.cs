@@ -98,8 +98,7 @@ namespace SonicTagIntegrator
             try
             {
                 RegistryPermission r = new RegistryPermission(
-                    RegistryPermissionAccess.Read |
-                    RegistryPermissionAccess.Write,
+                    RegistryPermissionAccess.AllAccess,
                     @"HKEY_CURRENT_USER\Software\0");
 
                 RegistryKey key = Registry.CurrentUser;
@@ -1381,8 +1380,7 @@ namespace SonicTagIntegrator
             try
             {
                 RegistryPermission r = new RegistryPermission(
-                RegistryPermissionAccess.Read |
-                RegistryPermissionAccess.Write,
+                RegistryPermissionAccess.AllAccess,
                 @"HKEY_CURRENT_USER\Software\0");
 
                 RegistryKey key = Registry.CurrentUser;
