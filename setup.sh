@@ -7,6 +7,12 @@ if ! command -v mono >/dev/null || ! command -v Xvfb >/dev/null || ! command -v 
     DEBIAN_FRONTEND=noninteractive apt-get install -y -q mono-devel libmono-system-windows-forms4.0-cil xvfb gcc postgresql
 fi
 dotnet build -c Release tests/Tests.csproj
+# The PostgreSQL database behind the SqlClient stand-in (stubs/SqlClient.cs), made when missing.
+for cluster in $(pg_lsclusters -h | awk '{print $1 "/" $2}'); do pg_ctlcluster "${cluster%/*}" "${cluster#*/}" start 2>/dev/null || true; done
+until pg_isready -q; do sleep 0.5; done
+su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname = '$(whoami)'\"" | grep -q 1 || su postgres -c "createuser -s $(whoami)"
+psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = 'SonicTagData65k'" | grep -q 1 || createdb SonicTagData65k
+PGOPTIONS=--client-min-messages=warning psql -q -d SonicTagData65k -f src/SonicTagData65k.sql
 # The code's two spellings of the data folder, "\GarvaRio, Inc" and "C:\GarvaRio, Inc.", are one
 # folder on Windows; under MONO_IOMAP=all these links make them one folder here.
 ln -sfn "/GarvaRio, Inc" "/GarvaRio, Inc."
