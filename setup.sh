@@ -13,6 +13,8 @@ until pg_isready -q; do sleep 0.5; done
 su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname = '$(whoami)'\"" | grep -q 1 || su postgres -c "createuser -s $(whoami)"
 psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = 'SonicTagData65k'" | grep -q 1 || createdb SonicTagData65k
 PGOPTIONS=--client-min-messages=warning psql -q -d SonicTagData65k -f src/SonicTagData65k.sql
+# Lets Mono open the receiver stand-in's pty as a serial port (stubs/ptyioctl.c).
+gcc -shared -fPIC -o bin/ptyioctl.so stubs/ptyioctl.c -ldl
 # The code's two spellings of the data folder, "\GarvaRio, Inc" and "C:\GarvaRio, Inc.", are one
 # folder on Windows; under MONO_IOMAP=all these links make them one folder here.
 ln -sfn "/GarvaRio, Inc" "/GarvaRio, Inc."

@@ -1,13 +1,16 @@
 #!/bin/bash
-# Builds and starts the program; without a display it starts Xvfb on :99.
+# Builds and starts the program with the receiver stand-in on COM6; without a display it starts
+# Xvfb on :99. The tags in range are the lines "CODE PERIOD" of bin/Release/net48/receiver.txt.
 set -e
 cd "$(dirname "$0")"
 bash setup.sh >/dev/null
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
 if [ -z "$DISPLAY" ]; then
     Xvfb :99 -screen 0 1024x768x24 >/dev/null 2>&1 &
-    trap "kill $!" EXIT
     export DISPLAY=:99
-    sleep 1
 fi
 cd bin/Release/net48
-MONO_IOMAP=all mono SonicTagIntegrator.exe
+touch receiver.txt
+python3 ../../../stubs/pinger.py COM6 receiver.txt &
+sleep 1
+LD_PRELOAD=$PWD/../../ptyioctl.so MONO_IOMAP=all mono SonicTagIntegrator.exe

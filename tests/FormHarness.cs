@@ -56,6 +56,14 @@ namespace SonicTagIntegrator.Tests
             Get<Button>(button).PerformClick();
         }
 
+        /// <summary>
+        /// Clicks once the current tick is over: a box opened inside a tick gets no ticks.
+        /// </summary>
+        public void Later(string button)
+        {
+            Form.BeginInvoke((Action)(() => Click(button)));
+        }
+
         public void Menu(string item)
         {
             Get<ToolStripMenuItem>(item).PerformClick();
