@@ -1060,7 +1060,7 @@ namespace SonicTagIntegrator
                                 bTaggingOK = true;
                                 if (DateActivated.Text == "")
                                 {
-                                    if (chkBxMnlActivation.Checked)
+                                    if (!chkBxMnlActivation.Checked)
                                     {
                                         this.Focus();
                                         MessageBox.Show("Tag HAS NOT been activated. Can't use this tag now.", "Activation Error");
