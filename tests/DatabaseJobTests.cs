@@ -1,12 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using NUnit.Framework;
 
 namespace SonicTagIntegrator.Tests
 {
-    [TestFixture, Apartment(ApartmentState.STA)]
+    [TestFixture]
     public class DatabaseJobTests
     {
         [SetUp]

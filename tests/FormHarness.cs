@@ -2,10 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using NUnit.Framework;
+
+[assembly: Apartment(ApartmentState.STA)]
 
 namespace SonicTagIntegrator.Tests
 {
+    /// <summary>A first start makes the data folder that the tests write into.</summary>
+    [SetUpFixture]
+    public class FirstStart
+    {
+        [OneTimeSetUp]
+        public void Start()
+        {
+            new FormHarness().Dispose();
+        }
+    }
+
     /// <summary>
     /// The main form as Program creates it, shown, with a timer that records and answers every
     /// modal box (message boxes, Question, TagQuestion, the port dialog).
@@ -19,7 +34,7 @@ namespace SonicTagIntegrator.Tests
         public Func<Form, DialogResult> Answer = box => DialogResult.OK;
         /// <summary>Runs on each tick, also while a handler loops or a box is open.</summary>
         public Action OnTick = () => { };
-        private readonly Timer timer = new Timer { Interval = 50 };
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
         private readonly HashSet<Form> answered = new HashSet<Form>();
 
         public FormHarness()

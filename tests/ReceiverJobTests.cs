@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using NUnit.Framework;
@@ -13,7 +12,7 @@ namespace SonicTagIntegrator.Tests
     /// Jobs that talk to the receiver stand-in, which test.sh links at COM6 in the working folder
     /// and which sends frames for the tags listed in receiver.txt.
     /// </summary>
-    [TestFixture, Apartment(ApartmentState.STA)]
+    [TestFixture]
     public class ReceiverJobTests
     {
         private static void InRange(params string[] codes)

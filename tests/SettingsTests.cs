@@ -1,11 +1,10 @@
 using System.Linq;
-using System.Threading;
 using Microsoft.Win32;
 using NUnit.Framework;
 
 namespace SonicTagIntegrator.Tests
 {
-    [TestFixture, Apartment(ApartmentState.STA)]
+    [TestFixture]
     public class SettingsTests
     {
         private const string SettingsKey = @"Software\GarvaRio, Inc\QUARANO\Settings";
