@@ -15,7 +15,6 @@ psql -d postgres -tAc "SELECT 1 FROM pg_database WHERE datname = 'SonicTagData65
 PGOPTIONS=--client-min-messages=warning psql -q -d SonicTagData65k -f src/SonicTagData65k.sql
 # Lets Mono open the receiver stand-in's pty as a serial port (stubs/ptyioctl.c).
 gcc -shared -fPIC -o bin/ptyioctl.so stubs/ptyioctl.c -ldl
-# The code's two spellings of the data folder, "\GarvaRio, Inc" and "C:\GarvaRio, Inc.", are one
-# folder on Windows; under MONO_IOMAP=all these links make them one folder here.
-ln -sfn "/GarvaRio, Inc" "/GarvaRio, Inc."
+# Under MONO_IOMAP=all the data folder "C:\GarvaRio, Inc.\Sonic\Data" is "C:/GarvaRio, Inc./Sonic/Data"
+# in the working folder; a "C:" link there makes it "/GarvaRio, Inc./Sonic/Data".
 for dir in bin/Release/net48 tests/bin/Release/net48; do ln -sfn / "$dir/C:"; done

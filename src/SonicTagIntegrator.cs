@@ -1192,11 +1192,10 @@ namespace SonicTagIntegrator
         /// <summary>
         /// Creates the data folder and copies SonicTagData65k.mdf from the current working
         /// directory only when the folder does not exist yet; an existing folder is never refilled.
-        /// The path has no drive letter, so it resolves on the current drive.
         /// </summary>
         private void MakeNeededDirs()
         {
-            string strFullPath = @"\GarvaRio, Inc\Sonic";
+            string strFullPath = @"C:\GarvaRio, Inc.\Sonic";
             string strFileName, strFilePath, strSourceFilePath;
             string strDataDirName = @"\Data";
             strSourceFilePath = Directory.GetCurrentDirectory();

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Microsoft.Win32;
 using NUnit.Framework;
@@ -27,6 +28,7 @@ namespace SonicTagIntegrator.Tests
                     Is.EqualTo(new[] { "ABC", "Lower Weir", "Vemco", "Jo", "Sam" }));
                 Assert.That(h.Get<System.Windows.Forms.CheckBox>("chkBxMnlActivation").Checked, Is.True);
                 Assert.That(h.Form.Text, Does.Contain("Version"));
+                Assert.That(File.Exists(Db.DataDir + "SonicTagData65k.mdf"), Is.True);
                 Assert.That(h.Boxes, Is.Empty);
             }
         }
