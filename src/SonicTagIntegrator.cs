@@ -310,9 +310,18 @@ namespace SonicTagIntegrator
             pingerCom.WriteTimeout = 1500;
             pingerCom.Open();
             iCnt = 0;
-            // Waits up to 6.5 s for the receiver's Version text before frames are parsed; this
-            // read sits outside the try, and frame reads after it use 1.5 s.
-            pingerCom.ReadTo("Version");
+            // Waits up to 6.5 s for the receiver's Version text before frames are parsed; frame
+            // reads after it use 1.5 s.
+            try
+            {
+                pingerCom.ReadTo("Version");
+            }
+            catch (TimeoutException)
+            {
+                MessageBox.Show("Receving no data on this com port or data received is unreadable.", "No Data");
+                pingerCom.Close();
+                return;
+            }
             pingerCom.ReadTimeout = 1500;
             while (iCnt < 150)
             {
@@ -585,8 +594,7 @@ namespace SonicTagIntegrator
                     }
                 }
             }
-            // Setting iCnt to 150 ends the caller's read loop once three matching reads are in;
-            // the reset at the end of this method skips iCnt when it is already 150.
+            // Setting iCnt to 150 ends the caller's read loop once three matching reads are in.
             if (pingerReadCorrectCodes >= 3)
             {
                 iCnt = 150;
@@ -622,9 +630,6 @@ namespace SonicTagIntegrator
                 }
             }
             Period.Text = strHold;
-            // In activation mode every complete frame restarts the caller's timeout budget, so the
-            // loop ends without a result only after a run of timeouts.
-            if (_Activate && iCnt < 150) iCnt = 0;
             Refresh();
         }
 

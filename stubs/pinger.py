@@ -8,7 +8,7 @@ with "Version", then, while the port stays open, detection frames for the tags i
 
 CONTROL is a text file, read again before every frame: one line "CODE PERIOD" per tag in range
 (e.g. "5101 1.500"); no such line keeps the receiver silent; a line "fail" makes it ignore R and A,
-so that the activation exchange fails.
+so that the activation exchange fails; a line "mute" keeps the banner back.
 
 usage: pinger.py LINK CONTROL
 """
@@ -24,7 +24,7 @@ def control(path):
             words = [line.split() for line in f]
     except OSError:
         words = []
-    return ["fail"] in words, [w for w in words if len(w) == 2]
+    return ["fail"] in words, [w for w in words if len(w) == 2], ["mute"] in words
 
 
 def main(link, control_path):
@@ -70,7 +70,8 @@ def main(link, control_path):
                     send("Activating Tag\r\n8 Pulses sent\r\n")
         now = time.time()
         if opens > 0 and banner_at is not None and now >= banner_at:
-            send("\r\nAcoustic Receiver Version 1.0\r\n")
+            if not control(control_path)[2]:
+                send("\r\nAcoustic Receiver Version 1.0\r\n")
             banner_at, next_frame = None, now + FRAME_INTERVAL
         elif opens > 0 and banner_at is None and now >= next_frame:
             for code, period in control(control_path)[1]:

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -102,6 +103,25 @@ namespace SonicTagIntegrator.Tests
                 h.Click("ProgramTag");
                 Assert.That(h.Boxes.First(), Does.StartWith(": Error 112:"));
             }
+        }
+
+        [Test]
+        public void ProgramTagEndsWhenNoVersionOrNoCountableCodeComes()
+        {
+            Db.AddTag("9791", "T-791");
+            File.WriteAllText("receiver.txt", "mute\n");
+            using (var h = Activating("TST"))
+            {
+                h.Click("ProgramTag");
+                Assert.That(h.Get<SerialPort>("pingerCom").IsOpen, Is.False);
+                // Only frames of the code that is never accepted; were the read loop still going
+                // after them, the tag that comes in range later would be activated.
+                InRange(Enumerable.Repeat("15151515", 8).ToArray());
+                using (new System.Threading.Timer(state => InRange("9791"), null, 20000, System.Threading.Timeout.Infinite))
+                    h.Click("ProgramTag");
+                Assert.That(h.Boxes, Is.EqualTo(new[] { "No Data: Receving no data on this com port or data received is unreadable.", "Done: Not Successful." }));
+            }
+            Assert.That(Db.Row("9791")["activated"], Is.Empty);
         }
 
         [Test]
