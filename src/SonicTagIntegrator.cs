@@ -1044,6 +1044,7 @@ namespace SonicTagIntegrator
                         strMsg = "Error 162:" + ex.Message;
                         MessageBox.Show(strMsg);
                         TaggedRefresh(out iTag, out codeFound, out pingerReadCorrectCodes);
+                        continue;
                     }
                     // An existing Tagged date means the tag was recorded before; TagQuestion must
                     // return Yes to overwrite it.
@@ -1105,11 +1106,11 @@ namespace SonicTagIntegrator
                                     command1.Parameters.AddWithValue("@Code", Code.Text);
                                     command1.ExecuteNonQuery();
                                     conn2.Close();
+                                    strSeqNum = System.Convert.ToString(Convert.ToInt16(strSeqNum) + 1);
+                                    DateTagged.Text = System.DateTime.Now.ToString();
+                                    label2.Visible = true;
+                                    label11.Visible = false;
                                 }
-                                strSeqNum = System.Convert.ToString(Convert.ToInt16(strSeqNum) + 1);
-                                DateTagged.Text = System.DateTime.Now.ToString();
-                                label2.Visible = true;
-                                label11.Visible = false;
                                 Refresh();
                             }
                             catch (Exception ex)
@@ -1172,11 +1173,11 @@ namespace SonicTagIntegrator
                                 command1.Parameters.AddWithValue("@Code", Code.Text);
                                 command1.ExecuteNonQuery();
                                 conn2.Close();
+                                DateTagged.Text = System.DateTime.Now.ToString();
+                                strSeqNum = System.Convert.ToString(Convert.ToInt16(strSeqNum) + 1);
+                                label2.Visible = true;
+                                label11.Visible = false;
                             }
-                            DateTagged.Text = System.DateTime.Now.ToString();
-                            strSeqNum = System.Convert.ToString(Convert.ToInt16(strSeqNum) + 1);
-                            label2.Visible = true;
-                            label11.Visible = false;
                         }
                         catch (Exception ex)
                         {

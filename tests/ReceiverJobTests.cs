@@ -236,7 +236,7 @@ namespace SonicTagIntegrator.Tests
         }
 
         [Test]
-        public void TaggingANeverActivatedTagNeedsManualActivation()
+        public void TaggingANeverActivatedTagNeedsManualActivationAndAnUnknownCodeIsSkipped()
         {
             Db.AddTag("9831", "T-9831");
             Db.AddTag("9841", "T-9841");
@@ -250,16 +250,20 @@ namespace SonicTagIntegrator.Tests
                     if (h.Boxes.Count == 1 && !h.Get<CheckBox>("chkBxMnlActivation").Checked)
                     {
                         h.Get<CheckBox>("chkBxMnlActivation").Checked = true;
-                        InRange("9841");
+                        InRange("9849");
                     }
+                    if (h.Boxes.Count == 2) InRange("9841");
                     return false;
                 });
                 Assert.That(h.Boxes.First(), Is.EqualTo("Activation Error: Tag HAS NOT been activated. Can't use this tag now."));
+                Assert.That(h.Boxes[1], Does.StartWith(": Error 162:"));
             }
             Assert.That(Db.Row("9831")["tagged"], Is.Empty);
             var offline = Db.Row("9841");
             Assert.That(offline["activated"], Is.Not.Empty);
             Assert.That(offline["activator"], Is.EqualTo("Offline"));
+            // Neither the refused tag nor the code with no row took a sequence number.
+            Assert.That(offline["tseqnumber"], Is.EqualTo("1"));
         }
 
         [Test]
