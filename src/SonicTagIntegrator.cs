@@ -363,15 +363,15 @@ namespace SonicTagIntegrator
                 MessageBox.Show("Not Successful.", "Done");
                 return;
             }
+            System.Data.SqlClient.SqlConnection conn2 = null;
             try
             {
-                // A code with no row shows Error 112 and leaves DateActivated empty, so the else
-                // branch below still runs its UPDATE, which matches no row.
+                // A code with no row shows Error 112 and ends the activation.
                 strHold = "SELECT FullID, Activator, Activated FROM tblSonicTagsField WHERE Code = @Code";
                 strConn = "Data Source=.\\SQLEXPRESS;AttachDbFilename='C:\\GarvaRio, Inc.\\Sonic\\Data";
                 strConn = strConn + "\\SonicTagData65k.mdf';Integrated Security=True;User Instance=True; ";
                 strConn = strConn + "Database=SonicTagData65k";
-                System.Data.SqlClient.SqlConnection conn2 = new System.Data.SqlClient.SqlConnection(strConn);
+                conn2 = new System.Data.SqlClient.SqlConnection(strConn);
                 conn2.Open();
                 System.Data.SqlClient.SqlCommand command2 = new System.Data.SqlClient.SqlCommand(strHold, conn2);
                 command2.CommandType = CommandType.Text;
@@ -387,8 +387,10 @@ namespace SonicTagIntegrator
             }
             catch (Exception ex)
             {
+                if (conn2 != null) conn2.Close();
                 strMsg = "Error 112:" + ex.Message;
                 MessageBox.Show(strMsg);
+                return;
             }
             // A non-empty activation date means the tag was activated before; only Yes in Question
             // overwrites that record, anything else clears the display and keeps the stored
@@ -925,7 +927,7 @@ namespace SonicTagIntegrator
             string strHold1 = "";
             string strHold3;
             string strPrevCodeFound;
-            System.Data.SqlClient.SqlConnection conn2;
+            System.Data.SqlClient.SqlConnection conn2 = null;
 
             // Leaving activation mode: the activation user is parked in oldUserID and UserID is
             // cleared, so newUserID auto-exports that user's activation session. Because UserID is
@@ -1041,6 +1043,7 @@ namespace SonicTagIntegrator
                     }
                     catch (Exception ex)
                     {
+                        if (conn2 != null) conn2.Close();
                         strMsg = "Error 162:" + ex.Message;
                         MessageBox.Show(strMsg);
                         TaggedRefresh(out iTag, out codeFound, out pingerReadCorrectCodes);
