@@ -1244,13 +1244,14 @@ namespace SonicTagIntegrator
 
         private void MasterList_Click(object sender, EventArgs e)
         {
+            StreamReader sr = null;
             try
             {
                 System.Data.SqlClient.SqlConnection conn1;
                 string str1a, str2a, str3a, str4a;
                 // The master list is read from this fixed path; its first line is a header and is
                 // skipped.
-                StreamReader sr = new StreamReader(@"C:\GarvaRio, Inc.\Sonic\Data\master_list.csv");
+                sr = new StreamReader(@"C:\GarvaRio, Inc.\Sonic\Data\master_list.csv");
                 sr.ReadLine();
                 while (sr.Peek() >= 0)
                 {
@@ -1296,6 +1297,7 @@ namespace SonicTagIntegrator
             }
             catch (Exception ex)
             {
+                if (sr != null) sr.Close();
                 strMsg = "Error 145:" + ex.Message;
                 MessageBox.Show(strMsg);
             }
