@@ -1033,7 +1033,7 @@ namespace SonicTagIntegrator
                         TagID.Text = Convert.ToString(dr["FullID"]).ToUpper();
                         DateTagged.Text = "";
                         DateActivated.Text = Convert.ToString(dr["Activated"]);
-                        Activator.Text = Convert.ToString(dr["Activator"]);
+                        Convert.ToString(dr["Activator"]);
                         DateTagged.Text = Convert.ToString(dr["Tagged"]);
                         Clipboard.Clear();
                         Clipboard.SetText(TagID.Text);
