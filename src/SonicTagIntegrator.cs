@@ -28,20 +28,12 @@ namespace SonicTagIntegrator
             eComPortUnavailable,
             eComPortAvailable
         };
-        /// <summary>
-        /// Export switches on the literal values 0, 1 and 2, so the members must stay in the order
-        /// Activation, Tagging, Full.
-        /// </summary>
         public enum eMode
         {
             Activation,
             Tagging,
             Full
         };
-        /// <summary>
-        /// Export also switches on literal values here, so the order Manual, Automatic,
-        /// DatabaseCopy must stay.
-        /// </summary>
         public enum eExportOption
         {
             Manual,
@@ -679,7 +671,7 @@ namespace SonicTagIntegrator
 
                 switch(iMode)
                 {
-                    case 0:
+                    case (int)eMode.Activation:
                         str1a = "ACT_";
                         str2a = "ActivationDate";
                         str3a = "Activator";
@@ -691,7 +683,7 @@ namespace SonicTagIntegrator
                         strSessionType = "Activation";
                         break;
 
-                    case 1:
+                    case (int)eMode.Tagging:
                         str1a = "TAG_";
                         str2a = "TaggedDate";
                         str3a = "Tagger";
@@ -706,7 +698,7 @@ namespace SonicTagIntegrator
 
                 switch (iExportOption)
                 {
-                    case 0:             // manual
+                    case (int)eExportOption.Manual:
                         if (UserID.Text == "") 
                         { 
                             MessageBox.Show("Enter a UserID before exporting.", "Export Error");
@@ -726,7 +718,7 @@ namespace SonicTagIntegrator
                         strPath = strFilePath + str1a + UserID.Text.ToUpper() + strFileName + "_00.csv";
                         break;
 
-                    case 1:             // auto
+                    case (int)eExportOption.Automatic:
                         strHold2 = "01";
                         // An automatic activation export runs after UserID has already changed, so
                         // it uses the previous user kept in oldUserID.
@@ -747,7 +739,7 @@ namespace SonicTagIntegrator
 
                     // Reached only with eMode.Full; the iMode switch set no column names and there
                     // is no session filter.
-                    case 2:
+                    case (int)eExportOption.DatabaseCopy:
                         str1a = "DB_Copy_";
                         strPath = strFilePath + str1a + UserID.Text.ToUpper() + strFileName + ".csv";
                         break;
