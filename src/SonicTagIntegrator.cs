@@ -630,9 +630,9 @@ namespace SonicTagIntegrator
         /// <summary>
         /// Writes a CSV to the data folder; iMode and iExportOption are the int values of eMode and
         /// eExportOption. Session modes list one user's rows from the session start on, with
-        /// activation or tagging columns picked through the str*a names; Full lists every row.
-        /// Manual starts at today's midnight, Automatic at TagSessionStartTime with the next free
-        /// _NN suffix, DatabaseCopy writes DB_Copy_ with no suffix.
+        /// activation or tagging columns picked through the str*Column names; Full lists every
+        /// row. Manual starts at today's midnight, Automatic at TagSessionStartTime with the next
+        /// free _NN suffix, DatabaseCopy writes DB_Copy_ with no suffix.
         /// </summary>
         private void Export(int iMode, int iExportOption)
         {
@@ -640,23 +640,22 @@ namespace SonicTagIntegrator
             string strHold1 = "";
             string strHold2;
             System.DateTime dHold;
-            string strFilePath, strDirPath, strFileName;
-            string str1a = "";
-            string str2a = "";
-            string str3a = "";
-            string str4a = "";
-            string str5a = "";
-            string str6a = "";
-            string str7a = "";
-            string str8a = "";
-            string str9a = "";
+            string strFilePath, strFileName;
+            string strFilePrefix = "";
+            string strDateHeader = "";
+            string strPersonColumn = "";
+            string strDateColumn = "";
+            string strCommentColumn = "";
+            string strSeqNumberColumn = "";
+            string strSiteNameColumn = "";
+            string strUserIDColumn = "";
+            string strComment = "";
             string strPath = "";
             string strUserID = "";
             string strSessionStartTime = "";
             string strSessionType = "";
 
             strFilePath = "C:\\GarvaRio, Inc.\\Sonic\\Data\\";
-            strDirPath = strFilePath;
 
             try
             {
@@ -672,26 +671,26 @@ namespace SonicTagIntegrator
                 switch(iMode)
                 {
                     case (int)eMode.Activation:
-                        str1a = "ACT_";
-                        str2a = "ActivationDate";
-                        str3a = "Activator";
-                        str4a = "Activated";
-                        str5a = "Comment";
-                        str6a = "SeqNumber";
-                        str7a = "SiteName";
-                        str8a = "UserID";
+                        strFilePrefix = "ACT_";
+                        strDateHeader = "ActivationDate";
+                        strPersonColumn = "Activator";
+                        strDateColumn = "Activated";
+                        strCommentColumn = "Comment";
+                        strSeqNumberColumn = "SeqNumber";
+                        strSiteNameColumn = "SiteName";
+                        strUserIDColumn = "UserID";
                         strSessionType = "Activation";
                         break;
 
                     case (int)eMode.Tagging:
-                        str1a = "TAG_";
-                        str2a = "TaggedDate";
-                        str3a = "Tagger";
-                        str4a = "Tagged";
-                        str5a = "TComment";
-                        str6a = "TSeqNumber";
-                        str7a = "TSiteName";
-                        str8a = "TUserID";
+                        strFilePrefix = "TAG_";
+                        strDateHeader = "TaggedDate";
+                        strPersonColumn = "Tagger";
+                        strDateColumn = "Tagged";
+                        strCommentColumn = "TComment";
+                        strSeqNumberColumn = "TSeqNumber";
+                        strSiteNameColumn = "TSiteName";
+                        strUserIDColumn = "TUserID";
                         strSessionType = "Tagging";
                         break;
                 }
@@ -715,7 +714,7 @@ namespace SonicTagIntegrator
                         // the date column through @SessionStartTime.
                         strSessionStartTime = strFileName.Substring(0, 2) + "/" +
                             strFileName.Substring(2, 2) + "/" + strFileName.Substring(4, 2);
-                        strPath = strFilePath + str1a + UserID.Text.ToUpper() + strFileName + "_00.csv";
+                        strPath = strFilePath + strFilePrefix + UserID.Text.ToUpper() + strFileName + "_00.csv";
                         break;
 
                     case (int)eExportOption.Automatic:
@@ -729,19 +728,19 @@ namespace SonicTagIntegrator
                         strSessionStartTime = TagSessionStartTime.Text;
                         // Picks the first unused two-digit suffix from _01: with _01 and _02
                         // present it writes _03; from 10 on no padding is added.
-                        while (File.Exists(strDirPath + str1a + strUserID + strFileName + "_" + strHold2 + ".csv"))
+                        while (File.Exists(strFilePath + strFilePrefix + strUserID + strFileName + "_" + strHold2 + ".csv"))
                         {
                             strHold2 = System.Convert.ToString(Convert.ToInt16(strHold2) + 1);
                             if (strHold2.Length < 2) strHold2 = "0" + strHold2;
                         }
-                        strPath = strFilePath + str1a + strUserID.ToUpper() + strFileName + "_" + strHold2 + ".csv";
+                        strPath = strFilePath + strFilePrefix + strUserID.ToUpper() + strFileName + "_" + strHold2 + ".csv";
                         break;
 
                     // Reached only with eMode.Full; the iMode switch set no column names and there
                     // is no session filter.
                     case (int)eExportOption.DatabaseCopy:
-                        str1a = "DB_Copy_";
-                        strPath = strFilePath + str1a + UserID.Text.ToUpper() + strFileName + ".csv";
+                        strFilePrefix = "DB_Copy_";
+                        strPath = strFilePath + strFilePrefix + UserID.Text.ToUpper() + strFileName + ".csv";
                         break;
                 }
                 strUserID = strUserID.ToUpper();
@@ -759,9 +758,9 @@ namespace SonicTagIntegrator
                 else
                 {
                     strHold1 = "SequenceNum, UserID, ";
-                    strHold1 = strHold1 + str2a + ", ";
+                    strHold1 = strHold1 + strDateHeader + ", ";
                     strHold1 = strHold1 + "SiteName, Code, TagVendor, Period, ";
-                    strHold1 = strHold1 + str3a + ", ";
+                    strHold1 = strHold1 + strPersonColumn + ", ";
                     strHold1 = strHold1 + "Comments";
                     strHold1 = strHold1 + "\r\n";
                     sw1.Write(strHold1);
@@ -781,10 +780,10 @@ namespace SonicTagIntegrator
                     }
                     else
                     { 
-                        // Column names come only from the fixed str*a values above; the user and
-                        // start time go in as parameters.
-                        strSql="SELECT " + str6a + ", " + str8a + ", " + str4a + ", " + str7a + ", FullID, TagVendor, Period, " + str3a + ", " + str5a;
-                        strSql = strSql + " FROM tblSonicTagsField WHERE ((" + str8a + " = @UserID) AND (" + str4a + " >= @SessionStartTime))";
+                        // Column names come only from the fixed str*Column values above; the user
+                        // and start time go in as parameters.
+                        strSql="SELECT " + strSeqNumberColumn + ", " + strUserIDColumn + ", " + strDateColumn + ", " + strSiteNameColumn + ", FullID, TagVendor, Period, " + strPersonColumn + ", " + strCommentColumn;
+                        strSql = strSql + " FROM tblSonicTagsField WHERE ((" + strUserIDColumn + " = @UserID) AND (" + strDateColumn + " >= @SessionStartTime))";
                     }
                     
                     System.Data.SqlClient.SqlConnection myConnection = new System.Data.SqlClient.SqlConnection("Data Source=.\\SQLEXPRESS;AttachDbFilename='C:\\GarvaRio, Inc.\\Sonic\\Data\\SonicTagData65k.mdf';Integrated Security=True;User Instance=True; Database=SonicTagData65k");
@@ -796,7 +795,6 @@ namespace SonicTagIntegrator
                     System.Data.SqlClient.SqlDataReader myReader = myCommand.ExecuteReader();
                     while (myReader.Read())
                     {
-                        strHold1 = "";
                         strHold1 = "";
                         if (iMode == (int)eMode.Full)
                         {
@@ -821,8 +819,8 @@ namespace SonicTagIntegrator
                         }
                         else
                         {
-                            strHold1 = strHold1 + myReader[str6a].ToString().TrimEnd() + ",";
-                            strHold1 = strHold1 + myReader[str8a].ToString().TrimEnd() + ",";
+                            strHold1 = strHold1 + myReader[strSeqNumberColumn].ToString().TrimEnd() + ",";
+                            strHold1 = strHold1 + myReader[strUserIDColumn].ToString().TrimEnd() + ",";
                             // The date comes from the stored activation or tagging column, but the
                             // time of day comes from the first 8 characters of the comment, which
                             // this form prefixes with HH:mm:ss on every write. Example: a comment
@@ -830,24 +828,24 @@ namespace SonicTagIntegrator
                             // clip" in the Comments column. A comment shorter than 8 characters
                             // throws, ending the export with Error 142 and leaving the rows
                             // already written in the file.
-                            dHold = Convert.ToDateTime(myReader[str4a].ToString().TrimEnd());
-                            str9a = myReader[str5a].ToString().TrimEnd();
+                            dHold = Convert.ToDateTime(myReader[strDateColumn].ToString().TrimEnd());
+                            strComment = myReader[strCommentColumn].ToString().TrimEnd();
                             strFileName = "";
                             if (dHold.Month < 10) strFileName += "0";
                             strFileName = strFileName + dHold.Month.ToString() + "/";
                             if (dHold.Day < 10) strFileName += "0";
                             strFileName = strFileName + dHold.Day.ToString() + "/";
                             strFileName = strFileName + dHold.Year.ToString() + " ";
-                            strFileName += str9a.Substring(0, 8);
-                            str9a = str9a.Substring(8);
+                            strFileName += strComment.Substring(0, 8);
+                            strComment = strComment.Substring(8);
                             strFileName += ".000";
                             strHold1 = strHold1 + strFileName + ",";
-                            strHold1 = strHold1 + myReader[str7a].ToString().TrimEnd() + ",";
+                            strHold1 = strHold1 + myReader[strSiteNameColumn].ToString().TrimEnd() + ",";
                             strHold1 = strHold1 + myReader["FullID"].ToString().TrimEnd().ToUpper() + ",";
                             strHold1 = strHold1 + myReader["TagVendor"].ToString().TrimEnd() + ",";
                             strHold1 = strHold1 + myReader["Period"].ToString().TrimEnd() + ",";
-                            strHold1 = strHold1 + myReader[str3a].ToString().TrimEnd() + ",";
-                            strHold1 = strHold1 + str9a;
+                            strHold1 = strHold1 + myReader[strPersonColumn].ToString().TrimEnd() + ",";
+                            strHold1 = strHold1 + strComment;
                             strHold1 = strHold1 + "\r\n";
                             sw1.Write(strHold1);
                         }
