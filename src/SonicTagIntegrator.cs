@@ -265,7 +265,7 @@ namespace SonicTagIntegrator
 
         private void ProgramTag_Click(object sender, EventArgs e)
         {
-            string strHold = "";
+            string strSql = "";
             string strConn = "";
             fActivation = true;
             pingerReadCorrectCodes = 0;
@@ -359,13 +359,13 @@ namespace SonicTagIntegrator
             try
             {
                 // A code with no row shows Error 112 and ends the activation.
-                strHold = "SELECT FullID, Activator, Activated FROM tblSonicTagsField WHERE Code = @Code";
+                strSql = "SELECT FullID, Activator, Activated FROM tblSonicTagsField WHERE Code = @Code";
                 strConn = "Data Source=.\\SQLEXPRESS;AttachDbFilename='C:\\GarvaRio, Inc.\\Sonic\\Data";
                 strConn = strConn + "\\SonicTagData65k.mdf';Integrated Security=True;User Instance=True; ";
                 strConn = strConn + "Database=SonicTagData65k";
                 conn2 = new System.Data.SqlClient.SqlConnection(strConn);
                 conn2.Open();
-                System.Data.SqlClient.SqlCommand command2 = new System.Data.SqlClient.SqlCommand(strHold, conn2);
+                System.Data.SqlClient.SqlCommand command2 = new System.Data.SqlClient.SqlCommand(strSql, conn2);
                 command2.CommandType = CommandType.Text;
                 command2.Parameters.AddWithValue("@Code", Code.Text);
                 System.Data.SqlClient.SqlDataReader dr = command2.ExecuteReader();
@@ -373,7 +373,6 @@ namespace SonicTagIntegrator
                 TagID.Text = Convert.ToString(dr["FullID"]);
                 TagID.Text = TagID.Text.ToUpper();
                 DateActivated.Text = Convert.ToString(dr["Activated"]);
-                Convert.ToString(dr["Activator"]);
                 dr.Close();
                 conn2.Close();
             }
@@ -395,15 +394,15 @@ namespace SonicTagIntegrator
                 {
                     try
                     {
-                        strHold = "UPDATE tblSonicTagsField SET Activated = @Activated";
-                        strHold = strHold + ", SeqNumber = @SeqNumber, UserID = @UserID";
-                        strHold = strHold + ", SiteName = @SiteName, TagVendor = @TagVendor";
-                        strHold = strHold + ", Period = @Period";
-                        strHold = strHold + ", Activator = @Activator, Comment = @Comment";
-                        strHold = strHold + " WHERE Code = @Code";
+                        strSql = "UPDATE tblSonicTagsField SET Activated = @Activated";
+                        strSql = strSql + ", SeqNumber = @SeqNumber, UserID = @UserID";
+                        strSql = strSql + ", SiteName = @SiteName, TagVendor = @TagVendor";
+                        strSql = strSql + ", Period = @Period";
+                        strSql = strSql + ", Activator = @Activator, Comment = @Comment";
+                        strSql = strSql + " WHERE Code = @Code";
                         System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(strConn);
                         conn.Open();
-                        System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand(strHold, conn);
+                        System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand(strSql, conn);
                         command.CommandType = CommandType.Text;
                         // Stored in the current culture's format; Export parses it back with
                         // Convert.ToDateTime, so both must run under the same culture.
@@ -453,15 +452,15 @@ namespace SonicTagIntegrator
             {
                 try
                 {
-                    strHold = "UPDATE tblSonicTagsField SET Activated = @Activated";
-                    strHold = strHold + ", SeqNumber = @SeqNumber, UserID = @UserID";
-                    strHold = strHold + ", SiteName = @SiteName, TagVendor = @TagVendor";
-                    strHold = strHold + ", Period = @Period";
-                    strHold = strHold + ", Activator = @Activator, Comment = @Comment";
-                    strHold = strHold + " WHERE Code = @Code";
+                    strSql = "UPDATE tblSonicTagsField SET Activated = @Activated";
+                    strSql = strSql + ", SeqNumber = @SeqNumber, UserID = @UserID";
+                    strSql = strSql + ", SiteName = @SiteName, TagVendor = @TagVendor";
+                    strSql = strSql + ", Period = @Period";
+                    strSql = strSql + ", Activator = @Activator, Comment = @Comment";
+                    strSql = strSql + " WHERE Code = @Code";
                     System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(strConn);
                     conn.Open();
-                    System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand(strHold, conn);
+                    System.Data.SqlClient.SqlCommand command = new System.Data.SqlClient.SqlCommand(strSql, conn);
                     command.CommandType = CommandType.Text;
                     command.Parameters.AddWithValue("@Activated", System.DateTime.Now.ToString());
                     command.Parameters.AddWithValue("@SeqNumber", SeqNumber.Text);
@@ -914,8 +913,8 @@ namespace SonicTagIntegrator
         {
             Boolean bTaggingOK;
             int iTag = 0;
-            string strHold1 = "";
-            string strHold3;
+            string strConn = "";
+            string strSql;
             string strPrevCodeFound;
             System.Data.SqlClient.SqlConnection conn2 = null;
 
@@ -1009,13 +1008,13 @@ namespace SonicTagIntegrator
                 {
                     try
                     {
-                        strHold3 = "SELECT FullID, Activated, Activator, Comment, Tagged FROM tblSonicTagsField WHERE Code = @Code";
-                        strHold1 = "Data Source=.\\SQLEXPRESS;AttachDbFilename='C:\\GarvaRio, Inc.\\Sonic\\Data";
-                        strHold1 = strHold1 + "\\SonicTagData65k.mdf';Integrated Security=True;User Instance=True; ";
-                        strHold1 = strHold1 + "Database=SonicTagData65k";
-                        conn2 = new System.Data.SqlClient.SqlConnection(strHold1);
+                        strSql = "SELECT FullID, Activated, Activator, Comment, Tagged FROM tblSonicTagsField WHERE Code = @Code";
+                        strConn = "Data Source=.\\SQLEXPRESS;AttachDbFilename='C:\\GarvaRio, Inc.\\Sonic\\Data";
+                        strConn = strConn + "\\SonicTagData65k.mdf';Integrated Security=True;User Instance=True; ";
+                        strConn = strConn + "Database=SonicTagData65k";
+                        conn2 = new System.Data.SqlClient.SqlConnection(strConn);
                         conn2.Open();
-                        System.Data.SqlClient.SqlCommand command2 = new System.Data.SqlClient.SqlCommand(strHold3, conn2);
+                        System.Data.SqlClient.SqlCommand command2 = new System.Data.SqlClient.SqlCommand(strSql, conn2);
                         command2.CommandType = CommandType.Text;
                         command2.Parameters.AddWithValue("@Code", Code.Text);
                         System.Data.SqlClient.SqlDataReader dr = command2.ExecuteReader();
@@ -1023,7 +1022,6 @@ namespace SonicTagIntegrator
                         TagID.Text = Convert.ToString(dr["FullID"]).ToUpper();
                         DateTagged.Text = "";
                         DateActivated.Text = Convert.ToString(dr["Activated"]);
-                        Convert.ToString(dr["Activator"]);
                         DateTagged.Text = Convert.ToString(dr["Tagged"]);
                         Clipboard.Clear();
                         Clipboard.SetText(TagID.Text);
@@ -1049,11 +1047,11 @@ namespace SonicTagIntegrator
                         {
                             try
                             {
-                                strHold3 = "UPDATE tblSonicTagsField SET Tagged = @Tagged";
-                                strHold3 = strHold3 + ", Period = @Period";
-                                strHold3 = strHold3 + ", Tagger = @Tagger, TComment = @TComment";
-                                strHold3 = strHold3 + ", TSiteName = @TSiteName, TUserID = @TUserID";
-                                strHold3 = strHold3 + ", TSeqNumber = @TSeqNumber";
+                                strSql = "UPDATE tblSonicTagsField SET Tagged = @Tagged";
+                                strSql = strSql + ", Period = @Period";
+                                strSql = strSql + ", Tagger = @Tagger, TComment = @TComment";
+                                strSql = strSql + ", TSiteName = @TSiteName, TUserID = @TUserID";
+                                strSql = strSql + ", TSeqNumber = @TSeqNumber";
                                 string strTComment = System.DateTime.Now.ToString("HH:mm:ss") + Comment.Text;
                                 string strTagged = System.DateTime.Now.ToString();
                                 bTaggingOK = true;
@@ -1072,18 +1070,18 @@ namespace SonicTagIntegrator
                                         Activator.Text = "Offline";
                                         // Extra SET clauses go in before the WHERE appended below;
                                         // the WHERE must stay last.
-                                        strHold3 = strHold3 + ", SiteName = @SiteName, TagVendor = @TagVendor";
-                                        strHold3 = strHold3 + ", Activated = @Activated";
-                                        strHold3 = strHold3 + ", Activator = @Activator, Comment = 'This was manually activated, activation time is approximate.'";
+                                        strSql = strSql + ", SiteName = @SiteName, TagVendor = @TagVendor";
+                                        strSql = strSql + ", Activated = @Activated";
+                                        strSql = strSql + ", Activator = @Activator, Comment = 'This was manually activated, activation time is approximate.'";
                                     }
                                     Refresh();
                                 }
                                 if (bTaggingOK)
                                 {
-                                    strHold3 = strHold3 + " WHERE Code = @Code";
-                                    conn2 = new System.Data.SqlClient.SqlConnection(strHold1);
+                                    strSql = strSql + " WHERE Code = @Code";
+                                    conn2 = new System.Data.SqlClient.SqlConnection(strConn);
                                     conn2.Open();
-                                    System.Data.SqlClient.SqlCommand command1 = new System.Data.SqlClient.SqlCommand(strHold3, conn2);
+                                    System.Data.SqlClient.SqlCommand command1 = new System.Data.SqlClient.SqlCommand(strSql, conn2);
                                     command1.CommandType = CommandType.Text;
                                     command1.Parameters.AddWithValue("@Tagged", strTagged);
                                     command1.Parameters.AddWithValue("@Period", Period.Text);
@@ -1118,11 +1116,11 @@ namespace SonicTagIntegrator
                     {
                         try
                         {
-                            strHold3 = "UPDATE tblSonicTagsField SET Tagged = @Tagged";
-                            strHold3 = strHold3 + ", Period = @Period";
-                            strHold3 = strHold3 + ", Tagger = @Tagger, TComment = @TComment";
-                            strHold3 = strHold3 + ", TSiteName = @TSiteName, TUserID = @TUserID";
-                            strHold3 = strHold3 + ", TSeqNumber = @TSeqNumber";
+                            strSql = "UPDATE tblSonicTagsField SET Tagged = @Tagged";
+                            strSql = strSql + ", Period = @Period";
+                            strSql = strSql + ", Tagger = @Tagger, TComment = @TComment";
+                            strSql = strSql + ", TSiteName = @TSiteName, TUserID = @TUserID";
+                            strSql = strSql + ", TSeqNumber = @TSeqNumber";
                             string strTComment = System.DateTime.Now.ToString("HH:mm:ss") + " " + Comment.Text;
                             string strTagged = System.DateTime.Now.ToString();
                             bTaggingOK = true;
@@ -1132,9 +1130,9 @@ namespace SonicTagIntegrator
                                 {
                                     DateActivated.Text = System.DateTime.Now.ToString();
                                     Activator.Text = "Offline";
-                                    strHold3 = strHold3 + ", SiteName = @SiteName, TagVendor = @TagVendor";
-                                    strHold3 = strHold3 + ", Activated = @Activated";
-                                    strHold3 = strHold3 + ", Activator = @Activator, Comment = 'This was manually activated, activation time is approximate.'";
+                                    strSql = strSql + ", SiteName = @SiteName, TagVendor = @TagVendor";
+                                    strSql = strSql + ", Activated = @Activated";
+                                    strSql = strSql + ", Activator = @Activator, Comment = 'This was manually activated, activation time is approximate.'";
                                 }
                                 else
                                 {
@@ -1147,10 +1145,10 @@ namespace SonicTagIntegrator
                             }
                             if (bTaggingOK)
                             {
-                                strHold3 = strHold3 + " WHERE Code = @Code";
-                                conn2 = new System.Data.SqlClient.SqlConnection(strHold1);
+                                strSql = strSql + " WHERE Code = @Code";
+                                conn2 = new System.Data.SqlClient.SqlConnection(strConn);
                                 conn2.Open();
-                                System.Data.SqlClient.SqlCommand command1 = new System.Data.SqlClient.SqlCommand(strHold3, conn2);
+                                System.Data.SqlClient.SqlCommand command1 = new System.Data.SqlClient.SqlCommand(strSql, conn2);
                                 command1.CommandType = CommandType.Text;
                                 command1.Parameters.AddWithValue("@Tagged", strTagged);
                                 command1.Parameters.AddWithValue("@Period", Period.Text);
