@@ -1236,7 +1236,7 @@ namespace SonicTagIntegrator
             try
             {
                 System.Data.SqlClient.SqlConnection conn1;
-                string str1a, str2a, str3a, str4a;
+                string strSiteName, strFullID, strActivated, strActivator, strSql;
                 // The master list is read from this fixed path; its first line is a header and is
                 // skipped.
                 sr = new StreamReader(@"C:\GarvaRio, Inc.\Sonic\Data\master_list.csv");
@@ -1248,28 +1248,28 @@ namespace SonicTagIntegrator
                     // date throws into the outer catch (Error 145) and stops the import; rows
                     // before it stay updated.
                     string[] s = sr.ReadLine().Split(',');
-                    str1a = s[2];
-                    str2a = s[3];
+                    strSiteName = s[2];
+                    strFullID = s[3];
                     // Only the date part is kept; the string form is the current culture's date
                     // with a midnight time.
-                    str3a = System.Convert.ToString(System.Convert.ToDateTime(s[4]).Date);
-                    str4a = s[5];
+                    strActivated = System.Convert.ToString(System.Convert.ToDateTime(s[4]).Date);
+                    strActivator = s[5];
                     try
                     {
-                        strMsg = "UPDATE tblSonicTagsField SET Activated = @Activated, SiteName = @SiteName";
+                        strSql = "UPDATE tblSonicTagsField SET Activated = @Activated, SiteName = @SiteName";
                         // Activated IS NULL keeps tags that already have an activation from being
                         // overwritten, so rerunning the same list leaves them unchanged.
-                        strMsg = strMsg + ", Activator = @Activator WHERE ((Activated IS NULL) AND (FullID = @FullID))";
+                        strSql = strSql + ", Activator = @Activator WHERE ((Activated IS NULL) AND (FullID = @FullID))";
                         conn1 = new System.Data.SqlClient.SqlConnection("Data Source=.\\SQLEXPRESS;AttachDbFilename='C:\\GarvaRio, Inc.\\Sonic\\Data\\SonicTagData65k.mdf';Integrated Security=True;User Instance=True; Database=SonicTagData65k");
                         conn1.Open();
-                        System.Data.SqlClient.SqlCommand myCommand = new System.Data.SqlClient.SqlCommand(strMsg, conn1);
+                        System.Data.SqlClient.SqlCommand myCommand = new System.Data.SqlClient.SqlCommand(strSql, conn1);
                         myCommand.CommandType = CommandType.Text;
-                        myCommand.Parameters.AddWithValue("@Activated", str3a);
-                        myCommand.Parameters.AddWithValue("@SiteName", str1a);
-                        myCommand.Parameters.AddWithValue("@Activator", str4a);
-                        myCommand.Parameters.AddWithValue("@FullID", str2a);
+                        myCommand.Parameters.AddWithValue("@Activated", strActivated);
+                        myCommand.Parameters.AddWithValue("@SiteName", strSiteName);
+                        myCommand.Parameters.AddWithValue("@Activator", strActivator);
+                        myCommand.Parameters.AddWithValue("@FullID", strFullID);
                         // ExecuteReader still runs the UPDATE; no rows are read back.
-                        System.Data.SqlClient.SqlDataReader myReader = myCommand.ExecuteReader();
+                        myCommand.ExecuteReader();
                         conn1.Close();
                     }
                     catch (Exception ex)
