@@ -123,9 +123,9 @@ namespace SonicTagIntegrator
             this.UserID.Name = "UserID";
             this.UserID.MouseClick += new System.Windows.Forms.MouseEventHandler(this.UserID_MouseClick);
             this.UserID.TextChanged += new System.EventHandler(this.UserID_TextChanged);
-            this.UserID.Enter += new System.EventHandler(this.UserID_Enter_1);
+            this.UserID.Enter += new System.EventHandler(this.UserID_Enter);
             this.UserID.Leave += new System.EventHandler(this.UserID_Leave);
-            this.UserID.MouseLeave += new System.EventHandler(this.UserID_Enter);
+            this.UserID.MouseLeave += new System.EventHandler(this.UserID_MouseLeave);
             // 
             // label5
             // 

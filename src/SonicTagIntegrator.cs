@@ -1346,10 +1346,6 @@ namespace SonicTagIntegrator
 
         private void UserID_Enter(object sender, EventArgs e)
         {
-        }
-
-        private void UserID_Enter_1(object sender, EventArgs e)
-        {
             // Captured on focus so newUserID can compare the old and new IDs when focus leaves.
             oldUserID = UserID.Text;
             label2.Visible = false;

@@ -152,7 +152,7 @@ namespace SonicTagIntegrator.Tests
             using (var h = Activating("TSA"))
             {
                 h.Click("ProgramTag");
-                h.Raise("UserID_Enter_1");
+                h.Raise("UserID_Enter");
                 h["UserID"] = "TSB";
                 h.Raise("UserID_Leave");
                 Assert.That(h.Boxes, Is.EqualTo(new[] { "Done: Done exporting Activation csv file." }));
