@@ -6,7 +6,7 @@ using NUnit.Framework;
 namespace SonicTagIntegrator.Tests
 {
     [TestFixture]
-    public class DatabaseJobTests
+    public class DatabaseTests
     {
         [SetUp]
         public void SetUp()

@@ -10,11 +10,11 @@ using NUnit.Framework;
 namespace SonicTagIntegrator.Tests
 {
     /// <summary>
-    /// Jobs that talk to the receiver stand-in, which test.sh links at COM6 in the working folder
-    /// and which sends frames for the tags listed in receiver.txt.
+    /// Buttons that talk to the receiver stand-in, which test.sh links at COM6 in the working
+    /// folder and which sends frames for the tags listed in receiver.txt.
     /// </summary>
     [TestFixture]
-    public class ReceiverJobTests
+    public class ReceiverTests
     {
         private static void InRange(params string[] codes)
         {
