@@ -558,10 +558,10 @@ namespace SonicTagIntegrator
             }
             else
             {
-                string strA, strB;
-                strA = Code.Text.Substring(0, 3);
-                strB = codeFound.Substring(0, 3);
-                if (strA != strB)
+                string strCodeStart, strFoundStart;
+                strCodeStart = Code.Text.Substring(0, 3);
+                strFoundStart = codeFound.Substring(0, 3);
+                if (strCodeStart != strFoundStart)
                 {
                     if (Code.Text != "15151515")
                     {
@@ -982,8 +982,9 @@ namespace SonicTagIntegrator
                     }
                     try
                     {
-                        // In tagging mode GetCodeAndPeriod never resets iCnt, so a pass is always
-                        // 150 reads or timeouts, about 75 s when silent at 500 ms each.
+                        // In tagging mode GetCodeAndPeriod never resets iCnt, so a pass is 150
+                        // reads or timeouts, about 75 s when silent at 500 ms each, unless a third
+                        // matching read sets iCnt to 150.
                         GetCodeAndPeriod(false);
                         iCnt++;
                     }
